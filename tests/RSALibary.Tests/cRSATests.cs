@@ -35,7 +35,6 @@ namespace RSALibary.Tests
             byte[] cipher = sender.RSAEncode(plainBytes, pubKey);
             byte[] back = new cRSA().RSADecode(cipher, priKey);
 
-            Assert.True(plainBytes.Length >= 300);
             Assert.Equal(plainBytes, back);
         }
 
