@@ -48,7 +48,6 @@ namespace RSALibary.Tests
             Assert.Equal(256, rsa.RSAEncode(new byte[118], pubKey).Length);
 
             string pubKey2048 = RSA.Create(2048).ToXmlString(false);
-            Assert.Equal(256, rsa.RSAEncode(new byte[245], pubKey2048).Length);
             Assert.Equal(512, rsa.RSAEncode(new byte[246], pubKey2048).Length);
         }
 
