@@ -83,9 +83,10 @@ namespace RSALibary
             {
                 throw new NotSupportedException();
             }
-            this.rsa.FromXmlString(sPubKey);
+            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+            rsa.FromXmlString(sPubKey);
 
-            int groupBufSize = this.rsa.KeySize / 8 - 11;
+            int groupBufSize = rsa.KeySize / 8 - 11;
             byte[] buf = new byte[groupBufSize];
 
             using (MemoryStream ms = new MemoryStream(plainBytes))
@@ -123,9 +124,10 @@ namespace RSALibary
             {
                 throw new NotSupportedException();
             }
-            this.rsa.FromXmlString(sPriKey);
+            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+            rsa.FromXmlString(sPriKey);
 
-            int groupBufSize = this.rsa.KeySize / 8;
+            int groupBufSize = rsa.KeySize / 8;
             byte[] buf = new byte[groupBufSize];
 
             using (MemoryStream ms = new MemoryStream(plainBytes))

@@ -27,15 +27,16 @@ namespace RSALibary.Tests
         [Fact]
         public void TextOfSeveralBlocksComesBackFromThePrivateKey()
         {
-            cRSA sender = new cRSA();
-            string pubKey = sender.RSAGetPubKey();
-            string priKey = sender.RSAGetPriKey();
+            cRSA owner = new cRSA();
+            cRSA other = new cRSA();
+            string otherPriKey = other.RSAGetPriKey();
             byte[] plainBytes = Encoding.UTF8.GetBytes(string.Concat(Enumerable.Repeat("公匙加密, 私匙解密. ", 20)));
 
-            byte[] cipher = sender.RSAEncode(plainBytes, pubKey);
-            byte[] back = new cRSA().RSADecode(cipher, priKey);
+            byte[] cipher = other.RSAEncode(plainBytes, owner.RSAGetPubKey());
+            byte[] back = other.RSADecode(cipher, owner.RSAGetPriKey());
 
             Assert.Equal(plainBytes, back);
+            Assert.Equal(otherPriKey, other.RSAGetPriKey());
         }
 
         [Fact]
