@@ -100,8 +100,8 @@ namespace RSALibary
                         {
                             byte[] tempBuf = new byte[len];
                             Array.Copy(buf, 0, tempBuf, 0, len);
-                            byte[] buf0 = rsa.Encrypt(tempBuf, false);
-                            msEncode.Write(buf0, 0, buf0.Length);
+                            byte[] encodedBuf = rsa.Encrypt(tempBuf, false);
+                            msEncode.Write(encodedBuf, 0, encodedBuf.Length);
                             continue;
                         }
                         break;
@@ -132,7 +132,7 @@ namespace RSALibary
 
             using (MemoryStream ms = new MemoryStream(plainBytes))
             {
-                using (MemoryStream msEncode = new MemoryStream())
+                using (MemoryStream msDecode = new MemoryStream())
                 {
                     while (true)
                     {
@@ -141,13 +141,13 @@ namespace RSALibary
                         {
                             byte[] tempBuf = new byte[len];
                             Array.Copy(buf, 0, tempBuf, 0, len);
-                            byte[] buf0 = rsa.Decrypt(tempBuf, false);
-                            msEncode.Write(buf0, 0, buf0.Length);
+                            byte[] decodedBuf = rsa.Decrypt(tempBuf, false);
+                            msDecode.Write(decodedBuf, 0, decodedBuf.Length);
                             continue;
                         }
                         break;
                     }
-                    return msEncode.ToArray();
+                    return msDecode.ToArray();
                 }
             }
 
